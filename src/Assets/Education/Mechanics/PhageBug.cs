@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class PhageBug : MonoBehaviour
+{
+	public int type;
+	public PhageShroom from,to;
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+using EduUtils.Visual;
+
+public class ArrowController : MonoBehaviour {
+
+    public GameObject[] firstPieces;
+}

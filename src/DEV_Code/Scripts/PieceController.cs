@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class PieceController : MonoBehaviour {
+
+    public GameObject nextPiece;
+    public bool isNextPieceFinal;
+
+}
