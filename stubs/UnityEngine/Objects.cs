@@ -1,0 +1,228 @@
+// Stand-in for the Unity engine (not rebuilt): objects, components, the transform tree and behaviours.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public class Object
+    {
+        internal string objName = "";
+        internal bool destroyed;
+
+        public string name
+        {
+            get => this is Component c ? c.gameObject.objName : objName;
+            set { if (this is Component c) c.gameObject.objName = value; else objName = value; }
+        }
+
+        static bool IsNull(Object o) => o is null || o.destroyed;
+        public static bool operator ==(Object a, Object b) => IsNull(a) || IsNull(b) ? IsNull(a) && IsNull(b) : ReferenceEquals(a, b);
+        public static bool operator !=(Object a, Object b) => !(a == b);
+        public static implicit operator bool(Object o) => !IsNull(o);
+        public override bool Equals(object o) => ReferenceEquals(this, o);
+        public override int GetHashCode() => base.GetHashCode();
+        public override string ToString() => name;
+
+        public static T Instantiate<T>(T original) where T : Object => Engine.Clone(original, null, false, default, default);
+        public static T Instantiate<T>(T original, Transform parent) where T : Object => Engine.Clone(original, parent, false, default, default);
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => Engine.Clone(original, null, true, position, rotation);
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => Engine.Clone(original, parent, true, position, rotation);
+
+        public static void Destroy(Object obj) { if (!IsNull(obj)) Engine.toDestroy.Add(obj); }
+        public static void DontDestroyOnLoad(Object target) { (target as GameObject ?? (target as Component)?.gameObject).keep = true; }
+
+        public static T[] FindObjectsOfType<T>() where T : Object =>
+            Engine.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<T>()).ToArray();
+    }
+
+    public sealed class GameObject : Object
+    {
+        internal List<Component> components = new List<Component>();
+        internal bool active = true, keep;
+        public Transform transform { get; }
+
+        public GameObject() : this("New Game Object") { }
+        public GameObject(string name)
+        {
+            objName = name;
+            transform = (Transform)Attach(new Transform());
+            Engine.objects.Add(this);
+        }
+
+        public GameObject gameObject => this;
+        public bool activeSelf => active;
+        public bool activeInHierarchy => active && !destroyed && (transform.parent is null || transform.parent.gameObject.activeInHierarchy);
+
+        public void SetActive(bool value)
+        {
+            if (active == value) return;
+            active = value;
+            if (value) Engine.AwakeTree(this);
+            else foreach (var b in GetComponentsInChildren<MonoBehaviour>(true)) b.StopAllCoroutines();
+        }
+
+        internal Component Attach(Component c)
+        {
+            c.gameObject = this;
+            components.Add(c);
+            if (c is MonoBehaviour b) { Engine.behaviours.Add(b); Engine.TryAwake(b); }
+            return c;
+        }
+
+        public T AddComponent<T>() where T : Component => (T)Attach((Component)Activator.CreateInstance(typeof(T), true));
+        public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
+
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        {
+            var list = new List<T>();
+            void Walk(Transform t)
+            {
+                if (!includeInactive && !t.gameObject.activeInHierarchy) return;
+                list.AddRange(t.gameObject.components.OfType<T>());
+                foreach (Transform c in t) Walk(c);
+            }
+            Walk(transform);
+            return list.ToArray();
+        }
+    }
+
+    public class Component : Object
+    {
+        public GameObject gameObject { get; internal set; }
+        public Transform transform => gameObject.transform;
+        public T GetComponent<T>() => gameObject.GetComponent<T>();
+        public T[] GetComponentsInChildren<T>() => gameObject.GetComponentsInChildren<T>();
+    }
+
+    public class Behaviour : Component
+    {
+        [SerializeField] bool m_Enabled = true;
+        public bool enabled { get => m_Enabled; set => m_Enabled = value; }
+        internal bool isActiveAndEnabled => m_Enabled && !destroyed && gameObject.activeInHierarchy;
+    }
+
+    public class Transform : Component, IEnumerable
+    {
+        internal Vector3 lp;
+        internal Quaternion lr = Quaternion.identity;
+        internal Vector3 ls = Vector3.one;
+        internal Transform par;
+        internal List<Transform> children = new List<Transform>();
+
+        public Vector3 localPosition { get => lp; set => lp = value; }
+        public Vector3 localScale { get => ls; set => ls = value; }
+        public Quaternion localRotation { get => lr; set => lr = value; }
+        public int childCount => children.Count;
+        public Transform GetChild(int index) => children[index];
+        public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
+
+        internal Vector3 lossyScale => par is null ? ls : Vector3.Scale(par.lossyScale, ls);
+
+        public Vector3 position
+        {
+            get => par is null ? lp : par.TransformPoint(lp);
+            set => lp = par is null ? value : par.InverseTransformPoint(value);
+        }
+
+        public Quaternion rotation
+        {
+            get => par is null ? lr : par.rotation * lr;
+            set => lr = par is null ? value : Quaternion.Inverse(par.rotation) * value;
+        }
+
+        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
+
+        public Transform parent
+        {
+            get => par;
+            set
+            {
+                Vector3 p = position, s = lossyScale;
+                Quaternion r = rotation;
+                SetParent(value);
+                position = p;
+                rotation = r;
+                ls = par is null ? s : Divide(s, par.lossyScale);
+            }
+        }
+
+        internal void SetParent(Transform value)
+        {
+            par?.children.Remove(this);
+            par = value;
+            par?.children.Add(this);
+        }
+
+        public Vector3 TransformPoint(Vector3 p)
+        {
+            var q = lp + lr * Vector3.Scale(ls, p);
+            return par is null ? q : par.TransformPoint(q);
+        }
+
+        public Vector3 InverseTransformPoint(Vector3 w)
+        {
+            var q = par is null ? w : par.InverseTransformPoint(w);
+            return Divide(Quaternion.Inverse(lr) * (q - lp), ls);
+        }
+
+        static Vector3 Divide(Vector3 a, Vector3 b) =>
+            new Vector3(b.x == 0 ? 0 : a.x / b.x, b.y == 0 ? 0 : a.y / b.y, b.z == 0 ? 0 : a.z / b.z);
+
+        public void Rotate(Vector3 eulers) { lr = lr * Quaternion.Euler(eulers); }
+
+        public Transform Find(string n)
+        {
+            Transform t = this;
+            foreach (var part in n.Split('/'))
+            {
+                t = t.children.FirstOrDefault(c => c.name == part);
+                if (t is null) return null;
+            }
+            return t;
+        }
+    }
+
+    public class WaitForSeconds
+    {
+        internal float seconds;
+        public WaitForSeconds(float seconds) { this.seconds = seconds; }
+    }
+
+    public sealed class Coroutine
+    {
+        internal MonoBehaviour owner;
+        internal Stack<IEnumerator> stack = new Stack<IEnumerator>();
+        internal double resumeAt;
+        internal long frame = -1;
+        internal Coroutine waitFor;
+        internal bool done;
+    }
+
+    public class MonoBehaviour : Behaviour
+    {
+        internal bool awoken, started;
+
+        public Coroutine StartCoroutine(IEnumerator routine)
+        {
+            var c = new Coroutine { owner = this };
+            c.stack.Push(routine);
+            Engine.routines.Add(c);
+            Engine.Advance(c);
+            return c;
+        }
+
+        public void StopAllCoroutines()
+        {
+            foreach (var c in Engine.routines.Where(c => c.owner == (object)this)) c.done = true;
+        }
+
+        public void Invoke(string methodName, float time) => InvokeRepeating(methodName, time, 0);
+
+        public void InvokeRepeating(string methodName, float time, float repeatRate) =>
+            Engine.invokes.Add(new Engine.Invocation { owner = this, method = methodName, at = Engine.now + time, rate = repeatRate });
+
+        public void CancelInvoke() => Engine.invokes.RemoveAll(i => i.owner == (object)this);
+    }
+}
