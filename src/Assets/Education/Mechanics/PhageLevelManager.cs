@@ -4,7 +4,6 @@ using DG.Tweening;
 using EduUtils.GameUtil;
 using EduUtils.Interface;
 using EduUtils.Visual;
-using EduUtils.Mechanics;
 using System.Collections.Generic;
 using EduUtils.Sound;
 using EduUtils.Events;
