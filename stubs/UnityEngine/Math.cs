@@ -89,10 +89,14 @@ namespace UnityEngine
             a.w * b.z + a.z * b.w + a.x * b.y - a.y * b.x,
             a.w * b.w - a.x * b.x - a.y * b.y - a.z * b.z);
 
+        // Unity's rotation matrix: a zero quaternion (new Quaternion(), as CrumbShooterLevel instantiates with) leaves the vector as it is
         public static Vector3 operator *(Quaternion q, Vector3 v)
         {
-            var r = q * new Quaternion(v.x, v.y, v.z, 0) * Inverse(q);
-            return new Vector3(r.x, r.y, r.z);
+            float x = q.x * 2, y = q.y * 2, z = q.z * 2;
+            return new Vector3(
+                (1 - q.y * y - q.z * z) * v.x + (q.x * y - q.w * z) * v.y + (q.x * z + q.w * y) * v.z,
+                (q.x * y + q.w * z) * v.x + (1 - q.x * x - q.z * z) * v.y + (q.y * z - q.w * x) * v.z,
+                (q.x * z - q.w * y) * v.x + (q.y * z + q.w * x) * v.y + (1 - q.x * x - q.y * y) * v.z);
         }
 
         public override string ToString() => $"({x:F3}, {y:F3}, {z:F3}, {w:F3})";
