@@ -16,6 +16,7 @@ public class Session
         UnityEngine.Random.InitState(seed);
         Host.Load(scene);
         Host.Frame();
+        Host.Frame();
     }
 
     public void Exec(string line)
