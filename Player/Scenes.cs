@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using EduUtils.Common;
+using EduUtils.GameUtil;
 using EduUtils.Visual;
 using UnityEngine;
 
@@ -69,6 +70,15 @@ public static partial class Scenes
         var seq = g.AddComponent<ObjectSequence>();
         seq.children = states.Select(s => Obj(s, g.transform, x, y)).ToArray();
         return seq;
+    }
+
+    // three hearts at the top right
+    static LifeHUD Lives(Transform parent = null)
+    {
+        var lives = new GameObject("lives").AddComponent<LifeHUD>();
+        lives.transform.parent = parent;
+        lives.hearts = Enumerable.Range(1, 3).Select(i => Obj("heart" + i, lives.transform, 5 + i, 4.5f)).ToArray();
+        return lives;
     }
 
     static AudioClip Clip(string name = "sound") => AudioClip.Create(name, 1, 1, 44100, false);

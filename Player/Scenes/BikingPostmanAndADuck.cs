@@ -22,8 +22,7 @@ public static partial class Scenes
             for (int j = 0; j < sentences[i].Length; j++)
                 Seq("sign_" + sentences[i][j], sentence.children[i].transform, -2 + 4 * j, 2, "question", "picture").CurrentChildIndex = 1;
         var game = root.gameObject.AddComponent<global::BikingPostmanAndADuck>();
-        var lives = Obj("lives", root, 6, 4.5f).AddComponent<LifeHUD>();
-        lives.hearts = Enumerable.Range(1, 3).Select(i => Obj("heart" + i, lives.transform, 5 + i, 4.5f)).ToArray();
+        var lives = Lives(root);
         game.lifeHUD = lives;
         game.goodFX = Clip("good");
         game.badFX = Clip("bad");

@@ -13,8 +13,7 @@ public static partial class Scenes
         Cam();
         var assets = Assets();
         var game = new GameObject("BombTheInvisibleMan").AddComponent<global::BombTheInvisibleMan>();
-        game.lifeHUD = new GameObject("lives").AddComponent<LifeHUD>();
-        game.lifeHUD.hearts = Enumerable.Range(1, 3).Select(i => Obj("heart" + i, game.lifeHUD.transform, 5 + i, 4.3f)).ToArray();
+        game.lifeHUD = Lives();
         game.badFX = Clip("bad");
         game.bamfFX = Clip("bamf");
         game.clickFX = Clip("click");

@@ -19,8 +19,7 @@ public static partial class Scenes
         game.badFX = Clip("bad");
         game.chickenFX = Clip("chicken");
         game.goodEffectPrefab = Effect(assets, "goodEffect");
-        game.lifeHUD = new GameObject("lives").AddComponent<LifeHUD>();
-        game.lifeHUD.hearts = Enumerable.Range(1, 3).Select(i => Obj("heart" + i, game.lifeHUD.transform, 5 + i, 4.3f)).ToArray();
+        game.lifeHUD = Lives();
 
         var question = new GameObject("question").transform;
         game.firstNumbers = new[] { ChickenMathDigit("first_tens", question, -3, 4.3f), ChickenMathDigit("first_ones", question, -2.5f, 4.3f) };

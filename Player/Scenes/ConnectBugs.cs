@@ -15,8 +15,7 @@ public static partial class Scenes
         var assets = Assets();
         Cam();
         var game = new GameObject("ConnectBugs").AddComponent<ConnectBugs>();
-        game.lifeHUD = new GameObject("lives").AddComponent<LifeHUD>();
-        game.lifeHUD.hearts = Enumerable.Range(1, 3).Select(i => Obj("heart" + i, game.lifeHUD.transform, 5 + i, 4.7f)).ToArray();
+        game.lifeHUD = Lives();
         game.goodFX = Clip("good");
         game.badFX = Clip("bad");
         game.clickFX = Clip("click");

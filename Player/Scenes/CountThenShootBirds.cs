@@ -21,8 +21,7 @@ public static partial class Scenes
         game.bamfFX = Clip("bamf");
         game.goodEffectPrefab = Effect(assets, "goodEffect");
         game.poofEffectPrefab = Effect(assets, "poofEffect");
-        game.lifeHUD = new GameObject("lives").AddComponent<LifeHUD>();
-        game.lifeHUD.hearts = Enumerable.Range(1, 3).Select(i => Obj("heart" + i, game.lifeHUD.transform, 5 + i, 4.3f)).ToArray();
+        game.lifeHUD = Lives();
 
         var question = new GameObject("question").transform;
         game.firstNumbers = new[] { CountThenShootBirdsDigit("first_tens", question, -7, -1), CountThenShootBirdsDigit("first_ones", question, -6.5f, -1) };

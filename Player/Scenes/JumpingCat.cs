@@ -15,8 +15,7 @@ public static partial class Scenes
         Cam();
         var assets = Assets();
         var game = new GameObject("JumpingCat").AddComponent<global::JumpingCat>();
-        game.lifeHud = new GameObject("lives").AddComponent<LifeHUD>();
-        game.lifeHud.hearts = Enumerable.Range(1, 3).Select(i => Obj("heart" + i, game.lifeHud.transform, 5 + i, 4.3f)).ToArray();
+        game.lifeHud = Lives();
         game.goodFX = Clip("good");
         game.badFX = Clip("bad");
         game.goodEffectPrefab = Effect(assets, "goodEffect");

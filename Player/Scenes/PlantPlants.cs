@@ -12,8 +12,7 @@ public static partial class Scenes
         Cam();
         var assets = Assets();
         var manager = new GameObject("PlantPlants").AddComponent<PlantPlantsLevelManager>();
-        manager.lifeHUD = new GameObject("lives").AddComponent<LifeHUD>();
-        manager.lifeHUD.hearts = Enumerable.Range(1, 3).Select(i => Obj("heart" + i, manager.lifeHUD.transform, 5 + i, 4.3f)).ToArray();
+        manager.lifeHUD = Lives();
         manager.clickFX = Clip("click");
         manager.goodFX = Clip("good");
         manager.badFX = Clip("bad");

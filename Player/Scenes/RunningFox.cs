@@ -25,8 +25,7 @@ public static partial class Scenes
         }).ToArray();
         var fox = Obj("fox", root, -5, -3.5f);
         var game = root.gameObject.AddComponent<global::RunningFox>();
-        var lives = Obj("lives", root, 6, 4.5f).AddComponent<LifeHUD>();
-        lives.hearts = Enumerable.Range(1, 3).Select(i => Obj("heart" + i, lives.transform, 5 + i, 4.5f)).ToArray();
+        var lives = Lives(root);
         game.lifeHUD = lives;
         game.goodFX = Clip("good");
         game.badFX = Clip("bad");

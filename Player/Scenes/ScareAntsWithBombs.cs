@@ -12,8 +12,7 @@ public static partial class Scenes
         var assets = Assets();
         Cam();
         var game = new GameObject("ScareAntsWithBombs").AddComponent<ScareAntsWithBombs>();
-        game.lifeHUD = new GameObject("lives").AddComponent<LifeHUD>();
-        game.lifeHUD.hearts = Enumerable.Range(1, 3).Select(i => Obj("heart" + i, game.lifeHUD.transform, 5 + i, 4.5f)).ToArray();
+        game.lifeHUD = Lives();
         game.distanceBetweenAnts = 1;
         game.goodFX = Clip("good");
         game.badFX = Clip("bad");

@@ -35,8 +35,7 @@ public static partial class Scenes
 
     static LifeHUD ScareTheBirdsLives(Transform root)
     {
-        var lives = Obj("lives", root, 6, 4.5f).AddComponent<LifeHUD>();
-        lives.hearts = Enumerable.Range(1, 3).Select(i => Obj("heart" + i, lives.transform, 5 + i, 4.5f)).ToArray();
+        var lives = Lives(root);
         return lives;
     }
 }

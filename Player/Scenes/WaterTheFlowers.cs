@@ -21,8 +21,7 @@ public static partial class Scenes
         game.badFX = Clip("bad");
         game.waterFX = Clip("water");
         game.goodEffectPrefab = Effect(assets, "goodEffect");
-        game.lifeHUD = new GameObject("lives").AddComponent<LifeHUD>();
-        game.lifeHUD.hearts = Enumerable.Range(1, 3).Select(i => Obj("heart" + i, game.lifeHUD.transform, 5 + i, 4.3f)).ToArray();
+        game.lifeHUD = Lives();
 
         int flowers = 3;
         game.flowerAnimators = new Animator[flowers];
