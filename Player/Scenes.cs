@@ -33,12 +33,11 @@ public static partial class Scenes
         return g.transform;
     }
 
-    static Camera Cam(float size = 5, bool eduCam = false)
+    static Camera Cam(bool eduCam = false)
     {
         var g = new GameObject("Main Camera");
         g.transform.position = new Vector3(0, 0, -10);
         var cam = g.AddComponent<Camera>();
-        cam.orthographicSize = size;
         if (eduCam) g.AddComponent<EDUCam>();
         return cam;
     }

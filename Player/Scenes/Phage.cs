@@ -9,7 +9,7 @@ public static partial class Scenes
     static void Phage()
     {
         var assets = Assets();
-        Cam(5, true);
+        Cam(true);
         var game = new GameObject("PhageLevelManager").AddComponent<PhageLevelManager>();
         game.goodFX = Clip("good");
         game.badFX = Clip("bad");

@@ -9,7 +9,7 @@ public static partial class Scenes
     static void SmashLetters()
     {
         var assets = Assets();
-        Cam(5, true);
+        Cam(true);
         var letters = Enumerable.Range(0, 26).Select(i => ((char)('A' + i)).ToString()).ToArray();
         var game = new GameObject("SmashLetters").AddComponent<SmashLetters>();
         game.lifeHud = new GameObject("lives").AddComponent<LifeHUD>();

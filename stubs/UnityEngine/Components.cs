@@ -45,7 +45,7 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         internal const float width = 1280, height = 720;
-        public float orthographicSize = 5;
+        internal float orthographicSize = 5;
 
         public static Camera main => FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled);
 
@@ -85,7 +85,6 @@ namespace UnityEngine
     public class Collider2D : Behaviour
     {
         public bool isTrigger;
-        public Vector2 offset;
         internal virtual Vector3 area => Vector3.zero;
         public Bounds bounds
         {
@@ -93,7 +92,7 @@ namespace UnityEngine
             {
                 var s = transform.lossyScale;
                 var z = area;
-                return new Bounds(transform.TransformPoint(offset), new Vector3(Math.Abs(z.x * s.x), Math.Abs(z.y * s.y), 0));
+                return new Bounds(transform.position, new Vector3(Math.Abs(z.x * s.x), Math.Abs(z.y * s.y), 0));
             }
         }
         internal Rigidbody2D attachedRigidbody

@@ -25,10 +25,8 @@ namespace UnityEngine
         public override int GetHashCode() => base.GetHashCode();
         public override string ToString() => name;
 
-        public static T Instantiate<T>(T original) where T : Object => Engine.Clone(original, null, false, default, default);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => Engine.Clone(original, parent, false, default, default);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => Engine.Clone(original, null, true, position, rotation);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => Engine.Clone(original, parent, true, position, rotation);
+        public static T Instantiate<T>(T original) where T : Object => Engine.Clone(original, false, default, default);
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => Engine.Clone(original, true, position, rotation);
 
         public static void Destroy(Object obj) { if (!IsNull(obj)) Engine.toDestroy.Add(obj); }
         public static void DontDestroyOnLoad(Object target) { (target as GameObject ?? (target as Component)?.gameObject).keep = true; }
@@ -43,7 +41,6 @@ namespace UnityEngine
         internal bool active = true, keep;
         public Transform transform { get; }
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name)
         {
             objName = name;
@@ -113,7 +110,6 @@ namespace UnityEngine
 
         public Vector3 localPosition { get => lp; set => lp = value; }
         public Vector3 localScale { get => ls; set => ls = value; }
-        public Quaternion localRotation { get => lr; set => lr = value; }
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
@@ -132,7 +128,7 @@ namespace UnityEngine
             set => lr = par is null ? value : Quaternion.Inverse(par.rotation) * value;
         }
 
-        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
+        public Vector3 eulerAngles => rotation.eulerAngles;
 
         public Transform parent
         {
@@ -155,13 +151,13 @@ namespace UnityEngine
             par?.children.Add(this);
         }
 
-        public Vector3 TransformPoint(Vector3 p)
+        internal Vector3 TransformPoint(Vector3 p)
         {
             var q = lp + lr * Vector3.Scale(ls, p);
             return par is null ? q : par.TransformPoint(q);
         }
 
-        public Vector3 InverseTransformPoint(Vector3 w)
+        internal Vector3 InverseTransformPoint(Vector3 w)
         {
             var q = par is null ? w : par.InverseTransformPoint(w);
             return Divide(Quaternion.Inverse(lr) * (q - lp), ls);
