@@ -64,6 +64,10 @@ public class TrapTheMouseTests
             Assert.NotEqual(0u, MouseCell.CurrentChildIndex);
             for (int n = 0; n < 300 && Manager.lifeHud.hearts.Any(h => h.activeSelf); n++)
                 Play(s, () => Open.OrderByDescending(c => (c.transform.position - Level.mouse.position).magnitude).First());
+            // each escaped mouse ran out away from the field (cells lie within 3.5 across, 2.6 up and down)
+            var escaped = Object.FindObjectsOfType<Transform>().Where(t => t.name == "mouse" && t.parent == null).ToList();
+            Assert.Equal(3, escaped.Count);
+            Assert.All(escaped, m => Assert.True(System.Math.Abs(m.position.x) > 5 || System.Math.Abs(m.position.y) > 5));
         });
         Assert.Equal(3, output.Split("MOUSE ESCAPED").Length - 1);
         Assert.Contains("GAME OVER 0", output);

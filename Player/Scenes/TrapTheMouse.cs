@@ -1,4 +1,5 @@
-// TrapTheMouse: a 7x7 hex field (odd columns half a cell up); each level walls the mouse in a ring with gaps.
+// TrapTheMouse: a 7x7 hex field, cell_i_j in row i from the top and column j from the left (odd rows half a cell to
+// the right), as TrapTheMouse reads grid[i].elements[j]; each level walls the mouse in a ring with gaps.
 using System.Linq;
 using EduUtils.GameUtil;
 using EduUtils.Visual;
@@ -31,16 +32,16 @@ public static partial class Scenes
         game.goodEffectPrefab = good;
         game.poofEffectPrefab = poof;
         game.grid = new MultiDimensionalSpriteArray[7];
-        for (int x = 0; x < 7; x++)
+        for (int i = 0; i < 7; i++)
         {
-            game.grid[x] = new MultiDimensionalSpriteArray { elements = new ObjectSequence[7] };
-            for (int y = 0; y < 7; y++)
+            game.grid[i] = new MultiDimensionalSpriteArray { elements = new ObjectSequence[7] };
+            for (int j = 0; j < 7; j++)
             {
-                var cell = Seq($"cell_{x}_{y}", level.transform, (x - 3) * 0.866f, y - 3 + (x % 2 - 1) * 0.5f, "blocked", "open");
+                var cell = Seq($"cell_{i}_{j}", level.transform, j - 3 + (i % 2 - 1) * 0.5f, (3 - i) * 0.866f, "blocked", "open");
                 cell.CurrentChildIndex = 1;
-                cell.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(0.8f, 0.9f);
+                cell.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(0.9f, 0.8f);
                 cell.gameObject.AddComponent<CellController>();
-                game.grid[x].elements[y] = cell;
+                game.grid[i].elements[j] = cell;
             }
         }
         var ring = game.grid.SelectMany(c => c.elements).Select(c => c.transform.position)
