@@ -82,6 +82,10 @@ public class Session
             var path = Path(t);
             seen[path] = seen.TryGetValue(path, out var n) ? n + 1 : 1;
             var line = path + (seen[path] > 1 ? "#" + seen[path] : "") + $" ({t.position.x:F2}, {t.position.y:F2})";
+            var turn = Math.Round(t.eulerAngles.z) % 360;
+            if (turn != 0) line += " rot " + turn;
+            var scale = $"{t.localScale.x:F2} {t.localScale.y:F2}";
+            if (scale != "1.00 1.00") line += " scale " + scale;
             var r = t.GetComponent<SpriteRenderer>();
             if (r != null)
             {

@@ -7,22 +7,38 @@ public class CrumbShooterTests
     static CrumbLevelManager Game => Object.FindObjectsOfType<CrumbLevelManager>()[0];
     static int Hearts => Game.lifeHud.hearts.Count(h => h.activeSelf);
 
+    // clicks the crumb, aims by waiting for the arrow's sweep, holds the aim with a press, shoots at full power
+    static void Shoot(Session s, Rigidbody2D crumb, float aim)
+    {
+        s.Exec("click " + crumb.name);
+        var head = Object.FindObjectsOfType<ArrowAndBar>()[0].arrow.GetChild(0);
+        var start = head.position;
+        s.Wait(aim);
+        Assert.True(Vector3.Distance(start, head.position) > 0.1f);
+        s.Exec("press");
+        var held = head.position;
+        s.Wait(2);
+        Assert.True(Vector3.Distance(held, head.position) < 0.001f);
+        s.Exec("press");
+    }
+
     [Fact]
     public void ShootingEveryCrumbIntoTheBottomEndsBothLevels()
     {
         var output = Play.Scene("CrumbShooter", 1, s =>
         {
+            s.Wait(1);
+            // straight up: the crumb falls back onto the table
+            var first = Game.currentLevel.crumbs[1];
+            Shoot(s, first, 1);
+            s.Wait(3);
+            Assert.True(first.gameObject.activeSelf);
+            Assert.True(System.Math.Abs(first.transform.position.x + 3.5f) < 0.5f);
             for (int i = 0; i < 60 && Game.currentLevelIndex < Game.levels.Length; i++)
             {
                 var level = Game.currentLevel;
                 var crumb = level.crumbs.LastOrDefault(c => c.gameObject.activeSelf && c.IsSleeping());
-                if (level.canClick && crumb != null)
-                {
-                    s.Exec("click " + crumb.name);
-                    s.Exec("press");
-                    s.Wait(2);
-                    s.Exec("press");
-                }
+                if (level.canClick && crumb != null) Shoot(s, crumb, 0.2f);
                 s.Wait(0.5f);
             }
             s.Wait(1.5f);

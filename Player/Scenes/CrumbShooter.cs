@@ -1,3 +1,4 @@
+using DG.Tweening;
 using EduUtils.GameUtil;
 using UnityEngine;
 
@@ -45,7 +46,13 @@ public static partial class Scenes
         var shot = new GameObject("arrowBar").AddComponent<ArrowAndBar>();
         shot.transform.parent = assets;
         shot.arrow = Obj("arrow", shot.transform).transform;
-        Obj("head", shot.arrow, 1, 1);
+        Obj("head", shot.arrow, 1, 0);
+        // the arrow sweeps its head between level and straight up until the first press pauses it
+        var sweep = shot.arrow.gameObject.AddComponent<DOTweenAnimation>();
+        sweep.id = "ARROW_ANIM";
+        sweep.endValueV3 = new Vector3(0, 0, 90);
+        sweep.loops = -1;
+        sweep.loopType = LoopType.Yoyo;
         shot.bar = new GameObject("powerBar").AddComponent<PowerBar>();
         shot.bar.transform.parent = shot.transform;
         shot.bar.bar = Obj("bar", shot.bar.transform, 0, 1).transform;

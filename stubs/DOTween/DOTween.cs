@@ -245,6 +245,19 @@ namespace DG.Tweening
         public static int Pause(object id) { return Each(t => Equals(t.id, id), Op.Pause); }
     }
 
+    // DOTween's animation component, as far as a turning arrow needs it: from Start, turns its transform to
+    // endValueV3 over duration, loops times (-1 endless) as loopType, under id.
+    public class DOTweenAnimation : MonoBehaviour
+    {
+        public string id;
+        public Vector3 endValueV3;
+        public float duration = 1f;
+        public int loops = 1;
+        public LoopType loopType;
+
+        void Start() { transform.DORotate(endValueV3, duration).SetLoops(loops, loopType).SetId(id); }
+    }
+
     class DOTweenComponent : MonoBehaviour
     {
         void Update() { DOTween.Update(Time.deltaTime); }

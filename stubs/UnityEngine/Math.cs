@@ -68,7 +68,6 @@ namespace UnityEngine
         {
             get
             {
-                if (x == 0 && y == 0 && w == 0 && z == 0) return Vector3.zero;
                 float sx = 2 * (w * x - y * z);
                 float ax = (float)Math.Asin(Math.Clamp(sx, -1, 1));
                 float ay = (float)Math.Atan2(2 * (w * y + x * z), 1 - 2 * (x * x + y * y));
@@ -87,7 +86,7 @@ namespace UnityEngine
             a.w * b.z + a.z * b.w + a.x * b.y - a.y * b.x,
             a.w * b.w - a.x * b.x - a.y * b.y - a.z * b.z);
 
-        // Unity's rotation matrix: a zero quaternion (new Quaternion(), as CrumbShooterLevel instantiates with) leaves the vector as it is
+        // Unity's rotation matrix
         public static Vector3 operator *(Quaternion q, Vector3 v)
         {
             float x = q.x * 2, y = q.y * 2, z = q.z * 2;

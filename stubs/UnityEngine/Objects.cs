@@ -125,7 +125,12 @@ namespace UnityEngine
         public Quaternion rotation
         {
             get => par is null ? lr : par.rotation * lr;
-            set => lr = par is null ? value : Quaternion.Inverse(par.rotation) * value;
+            set
+            {
+                // Unity keeps a zero quaternion (new Quaternion(), as CrumbShooterLevel instantiates with) as no turn
+                if (value.x == 0 && value.y == 0 && value.z == 0 && value.w == 0) value = Quaternion.identity;
+                lr = par is null ? value : Quaternion.Inverse(par.rotation) * value;
+            }
         }
 
         public Vector3 eulerAngles => rotation.eulerAngles;
