@@ -35,7 +35,7 @@ public class Session
                 Mouse(true);
                 Mouse(false);
                 break;
-            case "wait": Host.Run(Number(arg)); break;
+            case "wait": Wait(Number(arg)); break;
             case "show": Show(); break;
             default: Console.WriteLine("commands: click NAME, down NAME, up NAME, hover NAME, press [X Y], wait SECONDS, show"); break;
         }

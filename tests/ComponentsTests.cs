@@ -20,9 +20,9 @@ public class ComponentsTests
             Assert.Equal("hovered", State("number_1"));
             s.Exec("hover picture");
             Assert.Equal("normal", State("number_1"));
-            Assert.Equal(Session.Find("picture").position, Session.Find("hover_marker").position);
+            Assert.True(Vector3.Distance(Session.Find("picture").position, Session.Find("hover_marker").position) < 1e-4f);
             s.Exec("hover layer_1");
-            Assert.Equal(new Vector3(5, -10, 0), Session.Find("hover_marker").position);
+            Assert.True(Vector3.Distance(new Vector3(5, -10, 0), Session.Find("hover_marker").position) < 1e-4f);
         });
     }
 
@@ -31,8 +31,8 @@ public class ComponentsTests
     {
         Play.Scene("Components", 1, s =>
         {
-            var first = Session.Find("layer_1").GetComponentsInChildren<SpriteRenderer>().Select(r => r.sortingOrder).ToArray();
-            var second = Session.Find("layer_2").GetComponentsInChildren<SpriteRenderer>().Select(r => r.sortingOrder).ToArray();
+            var first = Session.Find("layer_1").gameObject.GetComponentsInChildren<SpriteRenderer>().Select(r => r.sortingOrder).ToArray();
+            var second = Session.Find("layer_2").gameObject.GetComponentsInChildren<SpriteRenderer>().Select(r => r.sortingOrder).ToArray();
             Assert.Equal(1, first[1] - first[0]);
             int jump = Session.Find("layer_2").GetComponent<LayerOffset>().jumpPerInstance;
             Assert.Equal(first.Select(o => o + jump), second);

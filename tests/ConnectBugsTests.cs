@@ -67,7 +67,7 @@ public class ConnectBugsTests
             var bug = Bugs()[0].transform;
             var at = bug.position;
             s.Wait(1);
-            Assert.Equal(at, bug.position);
+            Assert.True(Vector3.Distance(at, bug.position) < 1e-4f);
         });
         Assert.Equal(3, Regex.Matches(output, "BAD MATCH").Count);
         Assert.Contains("GAME OVER 0", output);

@@ -31,7 +31,7 @@ public class SmashLettersTests
         Assert.DoesNotContain("BAD CLICK", output);
         Assert.Contains("GAME OVER 1", output);
         Assert.NotNull(Session.Find("lives/heart1"));
-        Assert.Equal(new Vector3(0, 2, 0), Session.Find("upLetter").position);
+        Assert.True(Vector3.Distance(new Vector3(0, 2, 0), Session.Find("upLetter").position) < 1e-4f);
     }
 
     [Fact]

@@ -53,7 +53,6 @@ namespace DG.Tweening
             }
             elapsed += dt;
             if (loops >= 0 && (duration <= 0f || elapsed >= duration * loops)) { Complete(); return false; }
-            if (duration <= 0f) { apply(1f); return true; }
             int loop = (int)(elapsed / duration);
             float p = (elapsed - loop * duration) / duration;
             if (loopType == LoopType.Yoyo && loop % 2 == 1) p = 1f - p;
@@ -62,12 +61,9 @@ namespace DG.Tweening
         }
 
         // Jumps to the end and runs OnComplete once.
-        internal void Complete()
+        void Complete()
         {
-            if (dead) return;
             dead = true;
-            if (target == null) return;
-            if (!started) { started = true; begin(); }
             apply(loopType == LoopType.Yoyo && loops % 2 == 0 ? 0f : 1f);
             if (onComplete == null) return;
             try { onComplete(); }
@@ -155,8 +151,8 @@ namespace DG.Tweening
 
         // vibrato shakes a second, strength away from the start (less and less if fadeOut), each turned
         // 180 +- randomness degrees from the last; ends at the start.
-        public static Tweener DOShakePosition(this Transform t, float duration, float strength = 1f, int vibrato = 10,
-            float randomness = 90f, bool snapping = false, bool fadeOut = true)
+        public static Tweener DOShakePosition(this Transform t, float duration, float strength, int vibrato,
+            float randomness, bool snapping, bool fadeOut)
         {
             Vector3 from = Vector3.zero;
             Vector3[] points = null;
@@ -191,10 +187,7 @@ namespace DG.Tweening
         }
 
         // On the tweens whose target is this component (for a transform: its moves, turns, scales and shakes).
-        public static int DOKill(this Component target, bool complete = false)
-        {
-            return DOTween.Each(t => ReferenceEquals(t.target, target), complete ? DOTween.Op.Complete : DOTween.Op.Kill);
-        }
+        public static int DOKill(this Component target) { return DOTween.Each(t => ReferenceEquals(t.target, target), DOTween.Op.Kill); }
         public static int DOPause(this Component target) { return DOTween.Each(t => ReferenceEquals(t.target, target), DOTween.Op.Pause); }
         public static int DOPlay(this Component target) { return DOTween.Each(t => ReferenceEquals(t.target, target), DOTween.Op.Play); }
     }
@@ -222,9 +215,8 @@ namespace DG.Tweening
                 if (!t.Step(dt)) tweens.Remove(t);
         }
 
-        internal enum Op { Kill, Complete, Pause, Play }
+        internal enum Op { Kill, Pause, Play }
 
-        // Complete jumps to the end and runs OnComplete (an endless tween is only killed).
         internal static int Each(Predicate<Tween> match, Op op)
         {
             int n = 0;
@@ -232,16 +224,14 @@ namespace DG.Tweening
             {
                 if (t.dead || !match(t)) continue;
                 n++;
-                if (op == Op.Kill || (op == Op.Complete && t.loops < 0)) t.dead = true;
-                else if (op == Op.Complete) t.Complete();
+                if (op == Op.Kill) { t.dead = true; tweens.Remove(t); }
                 else t.paused = op == Op.Pause;
-                if (t.dead) tweens.Remove(t);
             }
             return n;
         }
 
-        public static int KillAll(bool complete = false) { return Each(t => true, complete ? Op.Complete : Op.Kill); }
-        public static int Kill(object id, bool complete = false) { return Each(t => Equals(t.id, id), complete ? Op.Complete : Op.Kill); }
+        public static int KillAll(bool complete = false) { return Each(t => true, Op.Kill); }
+        public static int Kill(object id, bool complete) { return Each(t => Equals(t.id, id), Op.Kill); }
         public static int Pause(object id) { return Each(t => Equals(t.id, id), Op.Pause); }
     }
 

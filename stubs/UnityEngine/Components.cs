@@ -25,8 +25,7 @@ namespace UnityEngine
 
     public class ParticleSystem : Component
     {
-        [SerializeField] internal bool playing;
-        public void Play() { playing = true; }
+        public void Play() { }
     }
 
     public class AudioClip : Object
@@ -38,8 +37,7 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
-        internal int plays;
-        public void Play() { plays++; }
+        public void Play() { }
     }
 
     public class Camera : Behaviour
@@ -121,7 +119,6 @@ namespace UnityEngine
     public class Collision2D
     {
         public Collider2D collider { get; internal set; }
-        public GameObject gameObject => collider.gameObject;
     }
 
     public enum KeyCode { Space }
@@ -154,5 +151,4 @@ namespace UnityEngine.Events
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
 }

@@ -20,7 +20,6 @@ namespace UnityEngine
         static bool IsNull(Object o) => o is null || o.destroyed;
         public static bool operator ==(Object a, Object b) => IsNull(a) || IsNull(b) ? IsNull(a) && IsNull(b) : ReferenceEquals(a, b);
         public static bool operator !=(Object a, Object b) => !(a == b);
-        public static implicit operator bool(Object o) => !IsNull(o);
         public override bool Equals(object o) => ReferenceEquals(this, o);
         public override int GetHashCode() => base.GetHashCode();
         public override string ToString() => name;
@@ -90,7 +89,6 @@ namespace UnityEngine
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
         public T GetComponent<T>() => gameObject.GetComponent<T>();
-        public T[] GetComponentsInChildren<T>() => gameObject.GetComponentsInChildren<T>();
     }
 
     public class Behaviour : Component
@@ -194,10 +192,9 @@ namespace UnityEngine
     public sealed class Coroutine
     {
         internal MonoBehaviour owner;
-        internal Stack<IEnumerator> stack = new Stack<IEnumerator>();
+        internal IEnumerator routine;
         internal double resumeAt;
         internal long frame = -1;
-        internal Coroutine waitFor;
         internal bool done;
     }
 
@@ -207,8 +204,7 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
-            var c = new Coroutine { owner = this };
-            c.stack.Push(routine);
+            var c = new Coroutine { owner = this, routine = routine };
             Engine.routines.Add(c);
             Engine.Advance(c);
             return c;
