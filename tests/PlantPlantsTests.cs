@@ -27,6 +27,22 @@ public class PlantPlantsTests
 	}
 
 	[Fact]
+	public void ALevelFilledJustAfterTheClockRunsOutStaysFilledAndTheNextOneIsNotBuiltAgain()
+	{
+		Play.Scene("PlantPlants", 1, s =>
+		{
+			s.Wait(19.4f);
+			foreach (var arrow in Level().arrows.Reverse()) { s.Exec("click " + arrow.name); s.Wait(0.5f); }
+			s.Wait(0.7f);
+			Assert.Equal(2, Hearts());
+			Assert.StartsWith("level2", Level().name);
+			s.Exec("click arrow3");
+			s.Wait(1.5f);
+			Assert.True(Planted(Level().pieces[3]));
+		});
+	}
+
+	[Fact]
 	public void BoxesLeftEmptyOrTheClockRunningOutCostLives()
 	{
 		var output = Play.Scene("PlantPlants", 1, s =>

@@ -1,5 +1,6 @@
 using System.Linq;
 using System.Text.RegularExpressions;
+using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -49,5 +50,14 @@ public class ScareAntsWithBombsTests
         Assert.Contains("GAME OVER 0", output);
         Assert.DoesNotContain("GAME OVER 1", output);
         Assert.Null(Session.Find("lives/heart1"));
+    }
+
+    [Fact]
+    public void AntsLeftAloneCrowdTheFieldAndEndTheGameBad()
+    {
+        var game = Task.Run(() => Play.Scene("ScareAntsWithBombs", 1, s => s.Wait(60)));
+        Assert.True(game.Wait(System.TimeSpan.FromSeconds(30)), "placing an ant never ends");
+        Assert.Contains("TOO MANY ANTS", game.Result);
+        Assert.Contains("GAME OVER 0", game.Result);
     }
 }

@@ -33,8 +33,12 @@ public class ScareTheBirdsTests
                 s.Exec("click letters/" + letter);
             Assert.Null(Session.Find("heart1"));
             Assert.Null(Session.Find("heart3"));
+            int birds = Object.FindObjectsOfType<Transform>().Count(t => t.name == "bird(Clone)");
+            s.Wait(30);
+            Assert.Equal(birds, Object.FindObjectsOfType<Transform>().Count(t => t.name == "bird(Clone)"));
         });
         Assert.Equal(3, output.Split('\n').Count(l => l == "BAD CLICK"));
         Assert.Contains("GAME OVER 0", output);
+        Assert.DoesNotContain("TOO MANY BIRDS", output);
     }
 }

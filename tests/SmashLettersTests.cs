@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using EduUtils.Visual;
@@ -32,6 +33,18 @@ public class SmashLettersTests
         Assert.Contains("GAME OVER 1", output);
         Assert.NotNull(Session.Find("lives/heart1"));
         Assert.True(Vector3.Distance(new Vector3(0, 2, 0), Session.Find("upLetter").position) < 1e-4f);
+    }
+
+    [Fact]
+    public void TheUpLetterKeepsToTheMissingLettersAsItWrapsAround()
+    {
+        Play.Scene("SmashLetters", 1, s =>
+        {
+            var seen = new List<uint>();
+            for (int i = 0; i < 400; i++) { seen.Add(Game.upLetterSequence.CurrentChildIndex); s.Wait(0.5f); }
+            Assert.Contains(seen.Zip(seen.Skip(1)), p => p.Second < p.First);
+            Assert.All(seen, k => Assert.Equal(2u, k % 3));
+        });
     }
 
     [Fact]

@@ -13,7 +13,6 @@ public static partial class Scenes
         Cam();
         var game = new GameObject("ScareAntsWithBombs").AddComponent<ScareAntsWithBombs>();
         game.lifeHUD = Lives();
-        game.distanceBetweenAnts = 1;
         game.goodFX = Clip("good");
         game.badFX = Clip("bad");
         game.bamfFX = Clip("bamf");

@@ -10,7 +10,8 @@ public static partial class Scenes
     {
         var assets = Assets();
         Cam(true);
-        var letters = Enumerable.Range(0, 26).Select(i => ((char)('A' + i)).ToString()).ToArray();
+        // the German alphabet: 30 letters, so every third one, the missing ones, keeps its place as the up letter wraps
+        var letters = Enumerable.Range(0, 26).Select(i => ((char)('A' + i)).ToString()).Concat(new[] { "Ä", "Ö", "Ü", "ß" }).ToArray();
         var game = new GameObject("SmashLetters").AddComponent<SmashLetters>();
         game.lifeHud = new GameObject("lives").AddComponent<LifeHUD>();
         game.lifeHud.hearts = Enumerable.Range(1, 3).Select(i => Obj("heart" + i, game.lifeHud.transform, -9 + i, 4.5f)).ToArray();

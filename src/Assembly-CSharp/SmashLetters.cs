@@ -101,7 +101,7 @@ public class SmashLetters : MainGameScript
 		int changeFactor = Random.Range(1, 4);
 		int moveIndex = otherIndex + missingLetterFrequency * changeFactor;
 		if(moveIndex >= otherSequence.children.Length){
-			moveIndex -= (otherSequence.children.Length-1);
+			moveIndex -= otherSequence.children.Length;
 		}
 		upLetterSequence.setCurrentChildIndex(moveIndex);
 	}

@@ -118,6 +118,7 @@ public class ScareTheBirds : MainGameScript
 	{
 		Vector3 target = Vector3.zero;
 		bool tooClose = false;
+		int loopCounter = 0;
 		
 		do
 		{
@@ -126,6 +127,7 @@ public class ScareTheBirds : MainGameScript
 			
 			//reset bool
 			tooClose = false;
+			loopCounter++;
 			
 			//check if too close
 			foreach( var bird in birds)
@@ -134,7 +136,8 @@ public class ScareTheBirds : MainGameScript
 				Vector3 diff = bird.transform.position - target;
 				float curDistance = diff.sqrMagnitude;
 				
-				if(curDistance < distanceBetweenBirds)
+				//no free spot after many samples: let this bird stand closer
+				if(curDistance < distanceBetweenBirds && loopCounter < 10000)
 				{
 					//too close!
 					tooClose = true;
@@ -191,6 +194,8 @@ public class ScareTheBirds : MainGameScript
 				{
 					//no more lives, end game
 					canClick = false;
+					CancelInvoke();
+					DOTween.KillAll();
 					Debug.Log("END GAME BAD");
 					die(0);
 				}			

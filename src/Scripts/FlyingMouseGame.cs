@@ -86,6 +86,7 @@ public class FlyingMouseGame : MainGameScript
       sManager.Play(goodFXClip);
       Instantiate(goodEffectPrefab, pos, Quaternion.identity).ParticleSystemDone += EndGame;
       Destroy(this.mouse);
+      done = true;
     }
   }
 

@@ -221,5 +221,7 @@ namespace UnityEngine
             Engine.invokes.Add(new Engine.Invocation { owner = this, method = methodName, at = Engine.now + time, rate = repeatRate });
 
         public void CancelInvoke() => Engine.invokes.RemoveAll(i => i.owner == (object)this);
+
+        public void CancelInvoke(string methodName) => Engine.invokes.RemoveAll(i => i.owner == (object)this && i.method == methodName);
     }
 }

@@ -52,6 +52,7 @@ public class PlantPlantsLevelManager : MainGameScript {
         if (type == MouseEventType.UP && currentLevelIndex < levels.Length) {
             sManager.Play(clickFXClip);
 
+            CancelInvoke("showLevel");
             clockArrow.DOKill();
             showLevel();
         }
@@ -89,6 +90,7 @@ public class PlantPlantsLevelManager : MainGameScript {
     }
 
     private void levelDone() {
+        CancelInvoke("showLevel");
         currentLevelIndex++;
 
         if (currentLevelIndex < levels.Length) {

@@ -138,7 +138,7 @@ public class CrumbShooterLevel : MonoBehaviour {
 				if (crumb.velocity.magnitude < 0.1f) {
 					canClickTest = true;
 					crumb.velocity = Vector2.zero;
-					break;
+					continue;
 				}
 			}
 			

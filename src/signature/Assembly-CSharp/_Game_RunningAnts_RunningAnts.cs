@@ -59,7 +59,7 @@ public class RunningAnts : MainGameScript {
 
 		bottom.GetOrAddComponent<ColliderEventSystem>().TriggerEntered += BottomTriggerEntered;
 
-        checkPoint = Vector3.zero;
+        checkPoint = background.position;
 
         timeCalc = new TimeCalculator(background.position, new Vector3(endPosX, background.position.y, background.position.z), moveSpeed);
 
@@ -98,7 +98,7 @@ public class RunningAnts : MainGameScript {
                        
             ghosts[antIndex].DOMoveY(outOfScreenY, ghostMoveSpeed).SetEase(Ease.Linear);
 
-            if(antIndex == ants.Length - 1) {
+            if(ants.All(ant => !ant.gameObject.activeSelf)) {
                 //everyone out of the screen
                 background.DOKill();
                 Invoke("ResetAnts", ghostMoveSpeed + 0.1f);

@@ -80,7 +80,7 @@ public class ClimbingFox : MainGameScript
             {
                 //good click
                 canClick = false;
-                DOTween.Kill("FOX_CLIMB", false);
+                clockArrow.DOKill();
                 Debug.Log("GOOD CLICK");
                 sManager.Play(goodFXClip);
                 goodBricksUsed++;

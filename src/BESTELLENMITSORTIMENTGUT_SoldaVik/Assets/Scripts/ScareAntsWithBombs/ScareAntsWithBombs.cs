@@ -136,15 +136,16 @@ public class ScareAntsWithBombs : MainGameScript {
 		Instantiate (this.goodEffectPrefabs [(int)this.bombs [bombIndex].CurrentChildIndex], this.bombs [bombIndex].transform.position, Quaternion.identity);
 		this.bombs [bombIndex].gameObject.SetActive (false);
 		this.bombs [bombIndex].transform.position = new Vector3 (this.bombs [bombIndex].transform.position.x, bombsYCoord, 0f);
-		List<int> selectedAnts = new List<int> ();
+		List<GameObject> selectedAnts = new List<GameObject> ();
 		if (ants.Count == 0) {
 			this.EndGame (true, this.barIndicatorMin);
 			return;
 		}
+		int antsToScare = this.maxAntsToScare;
 		if (this.ants.Count < maxAntsToScare) {
-			this.maxAntsToScare = this.ants.Count;
+			antsToScare = this.ants.Count;
 		}
-		for (int i = 0; i < this.maxAntsToScare; i++) {
+		for (int i = 0; i < antsToScare; i++) {
 			if (this.ants.Count == 0) {
 				this.EndGame (true, this.barIndicatorMin);
 				return;
@@ -154,13 +155,13 @@ public class ScareAntsWithBombs : MainGameScript {
 			do {
 				randomAnt = UnityEngine.Random.Range (0, this.ants.Count);
 				indexLoopCounter++;
-			} while ( selectedAnts.Contains(randomAnt) && indexLoopCounter < 10000);
+			} while ( selectedAnts.Contains(this.ants [randomAnt]) && indexLoopCounter < 10000);
 
 			if (indexLoopCounter >= 10000) {
 				Debug.Log ("No more ants found, breaking loop");
 				break;
 			}
-			selectedAnts.Add (randomAnt);
+			selectedAnts.Add (this.ants [randomAnt]);
 
 			GameObject currentAnt = this.ants [randomAnt];
 			this.ants.Remove (currentAnt);
@@ -186,7 +187,7 @@ public class ScareAntsWithBombs : MainGameScript {
 
 		selectedAnts = null;
 
-		float newX = this.barIndicator.transform.position.x - this.barIndicatorIncreaseAmount * this.maxAntsToScare*1.5f;
+		float newX = this.barIndicator.transform.position.x - this.barIndicatorIncreaseAmount * antsToScare*1.5f;
 
 		this.barIndicator.transform.position = new Vector3 (newX, this.barIndicator.transform.position.y, 0f);
 
@@ -278,9 +279,11 @@ public class ScareAntsWithBombs : MainGameScript {
 	private Vector3 GetAntMovePosition () {
 		Vector3 randomPosition = Vector3.zero;
 		bool distanceToSmall = false;
+		int loopCounter = 0;
 		do {
 			randomPosition = new Vector3 (UnityEngine.Random.Range(-8.7f, 8.7f), UnityEngine.Random.Range(-3.71f, 0.78f), 0f);
 			distanceToSmall = false;
+			loopCounter++;
 			foreach (GameObject otherAnt in this.ants) {
 				Vector3 diff = otherAnt.transform.position - randomPosition;
 				float distance = diff.sqrMagnitude;
@@ -289,7 +292,7 @@ public class ScareAntsWithBombs : MainGameScript {
 					break;
 				}
 			}
-		} while(distanceToSmall);
+		} while(distanceToSmall && loopCounter < 10000);
 		return randomPosition;
 	}
 
