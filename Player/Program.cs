@@ -9,8 +9,8 @@ public static class Program
     {
         int seed = 0;
         int at = Array.IndexOf(args, "--seed");
-        if (at >= 0 && at + 1 < args.Length) seed = int.Parse(args[at + 1]);
-        if (args.Length == 0 || !Scenes.Names().Contains(args[0]))
+        bool badSeed = at >= 0 && at + 1 < args.Length && !int.TryParse(args[at + 1], out seed);
+        if (args.Length == 0 || badSeed || !Scenes.Names().Contains(args[0]))
         {
             Console.WriteLine("usage: Player SCENE [--seed N]; scenes: " + string.Join(", ", Scenes.Names()));
             return 1;

@@ -21,7 +21,7 @@ public class Session
 
     public void Exec(string line)
     {
-        var words = line.Split('#')[0].Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries).TakeWhile(w => !w.StartsWith("#")).ToArray();
         if (words.Length == 0) return;
         string arg = words.Length > 1 ? words[1] : null;
         switch (words[0])
@@ -35,7 +35,7 @@ public class Session
                 Mouse(true);
                 Mouse(false);
                 break;
-            case "wait": Wait(Number(arg)); break;
+            case "wait": if (arg == null) goto default; Wait(Number(arg)); break;
             case "show": Show(); break;
             default: Console.WriteLine("commands: click NAME, down NAME, up NAME, hover NAME, press [X Y], wait SECONDS, show"); break;
         }

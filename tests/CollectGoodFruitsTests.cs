@@ -45,6 +45,10 @@ public class CollectGoodFruitsTests
             float bar = Game().greenBar.localScale.x;
             s.Exec("click fruit(Clone)");
             Assert.True(Game().greenBar.localScale.x < bar);
+            s.Wait(1.5f);
+            var second = Fruits()[1];
+            s.Exec("click fruit(Clone)#2");
+            Assert.DoesNotContain(second, Fruits());
             ClickWhile(s, t => !Dark(t));
         });
         Assert.Contains("BAD CLICK", output);
