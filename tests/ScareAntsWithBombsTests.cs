@@ -53,11 +53,12 @@ public class ScareAntsWithBombsTests
     }
 
     [Fact]
-    public void AntsLeftAloneCrowdTheFieldAndEndTheGameBad()
+    public async Task AntsLeftAloneCrowdTheFieldAndEndTheGameBad()
     {
         var game = Task.Run(() => Play.Scene("ScareAntsWithBombs", 1, s => s.Wait(60)));
-        Assert.True(game.Wait(System.TimeSpan.FromSeconds(30)), "placing an ant never ends");
-        Assert.Contains("TOO MANY ANTS", game.Result);
-        Assert.Contains("GAME OVER 0", game.Result);
+        Assert.True(game == await Task.WhenAny(game, Task.Delay(30000)), "placing an ant never ends");
+        string output = await game;
+        Assert.Contains("TOO MANY ANTS", output);
+        Assert.Contains("GAME OVER 0", output);
     }
 }
