@@ -6,6 +6,7 @@ public class ScareTheBirdsTests
 {
     static ScareTheBirds Game() => Session.Find("game").GetComponent<ScareTheBirds>();
     static string Missing() => Game().word.CurrentChild.transform.GetChild(0).name;
+    static int Birds() => Object.FindObjectsOfType<Transform>().Count(t => t.name == "bird(Clone)");
 
     [Fact]
     public void FiveMissingLettersScareTheBirdsAndEndTheGameGood()
@@ -33,9 +34,9 @@ public class ScareTheBirdsTests
                 s.Exec("click letters/" + letter);
             Assert.Null(Session.Find("heart1"));
             Assert.Null(Session.Find("heart3"));
-            int birds = Object.FindObjectsOfType<Transform>().Count(t => t.name == "bird(Clone)");
+            int birds = Birds();
             s.Wait(30);
-            Assert.Equal(birds, Object.FindObjectsOfType<Transform>().Count(t => t.name == "bird(Clone)"));
+            Assert.Equal(birds, Birds());
         });
         Assert.Equal(3, output.Split('\n').Count(l => l == "BAD CLICK"));
         Assert.Contains("GAME OVER 0", output);
