@@ -100,34 +100,34 @@ namespace UnityEngine
 
     public class Transform : Component, IEnumerable
     {
-        internal Vector3 lp;
-        internal Quaternion lr = Quaternion.identity;
-        internal Vector3 ls = Vector3.one;
-        internal Transform par;
+        internal Vector3 m_LocalPosition;
+        internal Quaternion m_LocalRotation = Quaternion.identity;
+        internal Vector3 m_LocalScale = Vector3.one;
+        internal Transform m_Parent;
         internal List<Transform> children = new List<Transform>();
 
-        public Vector3 localPosition { get => lp; set => lp = value; }
-        public Vector3 localScale { get => ls; set => ls = value; }
+        public Vector3 localPosition { get => m_LocalPosition; set => m_LocalPosition = value; }
+        public Vector3 localScale { get => m_LocalScale; set => m_LocalScale = value; }
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
 
-        internal Vector3 lossyScale => par is null ? ls : Vector3.Scale(par.lossyScale, ls);
+        internal Vector3 lossyScale => m_Parent is null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale);
 
         public Vector3 position
         {
-            get => par is null ? lp : par.TransformPoint(lp);
-            set => lp = par is null ? value : par.InverseTransformPoint(value);
+            get => m_Parent is null ? m_LocalPosition : m_Parent.TransformPoint(m_LocalPosition);
+            set => m_LocalPosition = m_Parent is null ? value : m_Parent.InverseTransformPoint(value);
         }
 
         public Quaternion rotation
         {
-            get => par is null ? lr : par.rotation * lr;
+            get => m_Parent is null ? m_LocalRotation : m_Parent.rotation * m_LocalRotation;
             set
             {
                 // Unity keeps a zero quaternion (new Quaternion(), as CrumbShooterLevel instantiates with) as no turn
                 if (value.x == 0 && value.y == 0 && value.z == 0 && value.w == 0) value = Quaternion.identity;
-                lr = par is null ? value : Quaternion.Inverse(par.rotation) * value;
+                m_LocalRotation = m_Parent is null ? value : Quaternion.Inverse(m_Parent.rotation) * value;
             }
         }
 
@@ -135,7 +135,7 @@ namespace UnityEngine
 
         public Transform parent
         {
-            get => par;
+            get => m_Parent;
             set
             {
                 Vector3 p = position, s = lossyScale;
@@ -143,33 +143,33 @@ namespace UnityEngine
                 SetParent(value);
                 position = p;
                 rotation = r;
-                ls = par is null ? s : Divide(s, par.lossyScale);
+                m_LocalScale = m_Parent is null ? s : Divide(s, m_Parent.lossyScale);
             }
         }
 
         internal void SetParent(Transform value)
         {
-            par?.children.Remove(this);
-            par = value;
-            par?.children.Add(this);
+            m_Parent?.children.Remove(this);
+            m_Parent = value;
+            m_Parent?.children.Add(this);
         }
 
         internal Vector3 TransformPoint(Vector3 p)
         {
-            var q = lp + lr * Vector3.Scale(ls, p);
-            return par is null ? q : par.TransformPoint(q);
+            var q = m_LocalPosition + m_LocalRotation * Vector3.Scale(m_LocalScale, p);
+            return m_Parent is null ? q : m_Parent.TransformPoint(q);
         }
 
         internal Vector3 InverseTransformPoint(Vector3 w)
         {
-            var q = par is null ? w : par.InverseTransformPoint(w);
-            return Divide(Quaternion.Inverse(lr) * (q - lp), ls);
+            var q = m_Parent is null ? w : m_Parent.InverseTransformPoint(w);
+            return Divide(Quaternion.Inverse(m_LocalRotation) * (q - m_LocalPosition), m_LocalScale);
         }
 
         static Vector3 Divide(Vector3 a, Vector3 b) =>
             new Vector3(b.x == 0 ? 0 : a.x / b.x, b.y == 0 ? 0 : a.y / b.y, b.z == 0 ? 0 : a.z / b.z);
 
-        public void Rotate(Vector3 eulers) { lr = lr * Quaternion.Euler(eulers); }
+        public void Rotate(Vector3 eulers) { m_LocalRotation = m_LocalRotation * Quaternion.Euler(eulers); }
 
         public Transform Find(string n)
         {
