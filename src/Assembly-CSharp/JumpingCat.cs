@@ -77,9 +77,9 @@ public class JumpingCat : MainGameScript {
 				return;
 			}
 			
-			int nextLowestNumberGreater = GetNextHigherNumberGreaterThan();
-			Debug.Log("nextLowestNumberGreater: "+nextLowestNumberGreater );
-			if(targetIndex == nextLowestNumberGreater){
+			int nextLowestNumberGreaterIndex = GetNextHigherNumberGreaterThan();
+			Debug.Log("nextLowestNumberGreater: "+nextLowestNumberGreaterIndex );
+			if(targetIndex == nextLowestNumberGreaterIndex){
 				canClick = false;
 				alreadyUsedCheeseIndexes.Add(targetIndex);
 				Debug.Log("GOOD CLICK");
@@ -316,20 +316,20 @@ public class JumpingCat : MainGameScript {
 	}
 	
 	int GetLowestNumberCheeseIndex(){
-		int lowestNumber = 0;
-		int lowestNumberCheeseIndex = 100;
+		int lowestNumberCheeseIndex = 0;
+		int lowestNumber = 100;
 		for(int i = 0; i < numbers.Length; i++){
 			if(excludedCheeseIndexes.Contains(i)){
 				continue;
 			}
 			int  cheeseLowestNumber = ((int)numbers[i][0].CurrentChildIndex * 10) + (int)numbers[i][1].CurrentChildIndex;
-			if(cheeseLowestNumber < lowestNumberCheeseIndex){
-				lowestNumberCheeseIndex = cheeseLowestNumber;
-				lowestNumber = i;
+			if(cheeseLowestNumber < lowestNumber){
+				lowestNumber = cheeseLowestNumber;
+				lowestNumberCheeseIndex = i;
 			}
 		}
 		
-		return lowestNumber;
+		return lowestNumberCheeseIndex;
 		
 	}
 	

@@ -213,14 +213,14 @@ public class TrapTheMouse : MonoBehaviour
 
       case 1://up
 
-        int upOneX;
+        int upOneY;
         if (mouseX % 2 == 0)
         {
-          upOneX = mouseY;
+          upOneY = mouseY;
         }
         else
         {
-          upOneX = mouseY + 1;
+          upOneY = mouseY + 1;
         }
 
         if (grid[mouseX][mouseY + 1].CurrentChildIndex != 0)
@@ -232,13 +232,13 @@ public class TrapTheMouse : MonoBehaviour
           int randomLeftRight = Random.Range(0, 2);
           if (randomLeftRight == 0)
           {
-            if (grid[mouseX - 1][upOneX].CurrentChildIndex != 0)
+            if (grid[mouseX - 1][upOneY].CurrentChildIndex != 0)
             {
-              MoveMouse(mouseX - 1, upOneX);
+              MoveMouse(mouseX - 1, upOneY);
             }
-            else if (grid[mouseX + 1][upOneX].CurrentChildIndex != 0)
+            else if (grid[mouseX + 1][upOneY].CurrentChildIndex != 0)
             {
-              MoveMouse(mouseX + 1, upOneX);
+              MoveMouse(mouseX + 1, upOneY);
             }
             else
             {
@@ -252,13 +252,13 @@ public class TrapTheMouse : MonoBehaviour
           }
           else
           {
-            if (grid[mouseX + 1][upOneX].CurrentChildIndex != 0)
+            if (grid[mouseX + 1][upOneY].CurrentChildIndex != 0)
             {
-              MoveMouse(mouseX + 1, upOneX);
+              MoveMouse(mouseX + 1, upOneY);
             }
-            else if (grid[mouseX - 1][upOneX].CurrentChildIndex != 0)
+            else if (grid[mouseX - 1][upOneY].CurrentChildIndex != 0)
             {
-              MoveMouse(mouseX - 1, upOneX);
+              MoveMouse(mouseX - 1, upOneY);
             }
             else
             {
@@ -306,14 +306,14 @@ public class TrapTheMouse : MonoBehaviour
 
       case 3://down
 
-        int downOneX;
+        int downOneY;
         if (mouseX % 2 == 0)
         {
-          downOneX = mouseY - 1;
+          downOneY = mouseY - 1;
         }
         else
         {
-          downOneX = mouseY;
+          downOneY = mouseY;
         }
 
         if (grid[mouseX][mouseY - 1].CurrentChildIndex != 0)
@@ -325,13 +325,13 @@ public class TrapTheMouse : MonoBehaviour
           int randomLeftRight = Random.Range(0, 2);
           if (randomLeftRight == 0)
           {
-            if (grid[mouseX - 1][downOneX].CurrentChildIndex != 0)
+            if (grid[mouseX - 1][downOneY].CurrentChildIndex != 0)
             {
-              MoveMouse(mouseX - 1, downOneX);
+              MoveMouse(mouseX - 1, downOneY);
             }
-            else if (grid[mouseX + 1][downOneX].CurrentChildIndex != 0)
+            else if (grid[mouseX + 1][downOneY].CurrentChildIndex != 0)
             {
-              MoveMouse(mouseX + 1, downOneX);
+              MoveMouse(mouseX + 1, downOneY);
             }
             else
             {
@@ -345,13 +345,13 @@ public class TrapTheMouse : MonoBehaviour
           }
           else
           {
-            if (grid[mouseX + 1][downOneX].CurrentChildIndex != 0)
+            if (grid[mouseX + 1][downOneY].CurrentChildIndex != 0)
             {
-              MoveMouse(mouseX + 1, downOneX);
+              MoveMouse(mouseX + 1, downOneY);
             }
-            else if (grid[mouseX - 1][downOneX].CurrentChildIndex != 0)
+            else if (grid[mouseX - 1][downOneY].CurrentChildIndex != 0)
             {
-              MoveMouse(mouseX - 1, downOneX);
+              MoveMouse(mouseX - 1, downOneY);
             }
             else
             {
@@ -382,9 +382,9 @@ public class TrapTheMouse : MonoBehaviour
     });
   }
 
-  void RotateMouse(Vector3 newRotation)
+  void RotateMouse(Vector3 targetPosition)
   {
-    Vector3 vectorToTarget = newRotation - mouse.transform.position;
+    Vector3 vectorToTarget = targetPosition - mouse.transform.position;
     float angle = Mathf.Atan2(vectorToTarget.y, vectorToTarget.x) * Mathf.Rad2Deg - 90;
     Quaternion q = Quaternion.AngleAxis(angle, Vector3.forward);
     mouse.transform.rotation = q;

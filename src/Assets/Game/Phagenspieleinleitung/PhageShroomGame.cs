@@ -64,20 +64,20 @@ public class PhageShroomGame : MonoBehaviour {
 	}
 
 	void checkWin(){
-		PhagePlayer winner = null;
+		PhagePlayer loser = null;
 
 		foreach(PhagePlayer tPlayer in players){
 			if(!tPlayer.hasShroomsLeft()){
-				winner = tPlayer;
+				loser = tPlayer;
 			}
 		}
 
-		if(winner != null){
+		if(loser != null){
 			foreach(PhagePlayer tPlayer in players){
 				tPlayer.canMove = false;
 			}
 				
-			if(winner.playerIndex == 0){
+			if(loser.playerIndex == 0){
 				Debug.Log("Player won!");
 				if(GameEnded != null){
 					GameEnded(true);
