@@ -107,7 +107,7 @@ public class MakeCherryPies : MonoBehaviour
 		GridPoint curPoint = grid.getPositionOfDirectChild(target);
 		
 		//Instantiate
-		GameObject fruitInstance = Instantiate(fruitObjectPrefab, target.transform.position, Quaternion.identity) as GameObject;
+		GameObject fruitInstance = Instantiate(fruitObjectPrefab, target.transform.position, Quaternion.identity);
 		
 		//Set correct index
 		fruitInstance.transform.parent = target.transform;
@@ -247,7 +247,7 @@ public class MakeCherryPies : MonoBehaviour
                     doSound(1);
                 }
                 
-                ParticleSystemCleaner cleaner = Instantiate(endEffectPrefab, Vector3.zero, Quaternion.identity) as ParticleSystemCleaner;
+                ParticleSystemCleaner cleaner = Instantiate(endEffectPrefab, Vector3.zero, Quaternion.identity);
                 
                 cleaner.ParticleSystemDone += EndLevel;
             }

@@ -64,7 +64,7 @@ public class MakeCherryPiesLevelManager : MainGameScript
             Destroy(currentLevel.gameObject);
         }
 
-        currentLevel = Instantiate(levels[currentLevelIndex]) as MakeCherryPies;
+        currentLevel = Instantiate(levels[currentLevelIndex]);
         currentLevel.gameObject.SetActive(true);
 
         currentLevel.MakeCherryPiesLevelDone += levelDone;

@@ -57,7 +57,7 @@ public class CrumbLevelManager : MainGameScript {
             Destroy(currentLevel.gameObject);
         }
        
-        currentLevel = Instantiate(levels[currentLevelIndex]) as CrumbShooterLevel;
+        currentLevel = Instantiate(levels[currentLevelIndex]);
         currentLevel.gameObject.SetActive(true);
 
         currentLevel.CrumbLevelDone += levelDone;

@@ -96,7 +96,7 @@ public class CrumbShooterLevel : MonoBehaviour {
 		if (type == MouseEventType.CLICK && canClick && target.GetComponent<Rigidbody2D>().IsSleeping()) {
 			canClick = false;
 
-            currentShootParams = Instantiate(arrowBarPrefab, target.transform.position, new Quaternion()) as ArrowAndBar;
+            currentShootParams = Instantiate(arrowBarPrefab, target.transform.position, new Quaternion());
             currentShootParams.SpeedAndDirectionDone += shotParamatersDefinded;
 			currentShootParams.transform.parent = gameObject.transform;
 

@@ -116,7 +116,7 @@ public class CountThenShootBirds : MainGameScript {
         int rndBird = GetRndVisibleBird();
         int lastMarbleIndex = GetLastVisibleMarble();
 
-        ((Renderer)marbleSequences[lastMarbleIndex].CurrentChild.GetComponent<SpriteRenderer>()).sortingLayerName = "Foreground9";
+        marbleSequences[lastMarbleIndex].CurrentChild.GetComponent<SpriteRenderer>().sortingLayerName = "Foreground9";
         marbleSequences[lastMarbleIndex].transform.parent = canon;
         marbleSequences[lastMarbleIndex].transform.localPosition = Vector3.zero;
 
@@ -166,12 +166,12 @@ public class CountThenShootBirds : MainGameScript {
         marbleSequences[lastMarbleIndex].gameObject.SetActive(false);
 
         foreach (Transform child in birdTransforms[rndBird]) {
-            ((Renderer)child.gameObject.GetComponent<SpriteRenderer>()).sortingLayerName = "Foreground3";
+            child.gameObject.GetComponent<SpriteRenderer>().sortingLayerName = "Foreground3";
         }
 
         SpriteRenderer leafRenderer = leaves[rndBird].CurrentChild.GetComponent<SpriteRenderer>();
 
-        (leafRenderer).sortingLayerName = "Foreground4";
+        leafRenderer.sortingLayerName = "Foreground4";
         Vector3 newPos = new Vector3(birdTransforms[rndBird].position.x, 6.5f, 0);
         float moveTime = timeCalc.calcTime(birdTransforms[rndBird].position, newPos);
         moveTime *= 3;

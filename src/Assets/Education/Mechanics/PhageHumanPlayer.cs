@@ -45,7 +45,7 @@ public class PhageHumanPlayer : PhagePlayer
 					this.maxDistance = t;
 			}
 
-			this.currentArrow = GameObject.Instantiate (arrowPrefab, this.getMousePosition (), Quaternion.identity) as GameObject;
+			this.currentArrow = GameObject.Instantiate (arrowPrefab, this.getMousePosition (), Quaternion.identity);
 			this.isDrawing = true;
 		}
 	}

@@ -49,7 +49,7 @@ public class PhageLevelManager : MainGameScript
 			Destroy (this.currentLevel.gameObject);
 		}
 
-		this.currentLevel = Instantiate (levels[currentLevelIndex]) as PhageShroomGame;
+		this.currentLevel = Instantiate (levels[currentLevelIndex]);
 		this.currentLevel.GameEnded += levelDone;
 		this.currentLevel.DoSound += DoSound;
 		this.currentLevel.gameObject.SetActive (true);

@@ -39,7 +39,7 @@ public class PhagePlayer : MonoBehaviour
 			if (from.currentBugCount > 0 && from.bugPrefab.type == this.playerIndex && this.ownedShrooms.Contains (from)) {
 				from.currentBugCount--;
 				sent++;
-				PhageBug temp = Instantiate (from.bugPrefab, from.transform.position, Quaternion.identity) as PhageBug;
+				PhageBug temp = Instantiate (from.bugPrefab, from.transform.position, Quaternion.identity);
 				temp.transform.LookAt2D (to.transform);
 				temp.transform.parent = this.gameObject.transform;
 				temp.from = from;

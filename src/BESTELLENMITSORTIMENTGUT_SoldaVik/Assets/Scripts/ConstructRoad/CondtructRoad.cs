@@ -199,7 +199,7 @@ public class CondtructRoad : MainGameScript {
 					Debug.Log ("GOOD CLICK");
 					this.sManager.Play (this.goodFXClip);
 					setWordParts [currentSet].elements [currentSetWord].CurrentChild.transform.GetChild (0).gameObject.SetActive (false);
-					ParticleSystemCleaner goodEffect  = Instantiate (this.goodEffectPrefab, target.transform.position, Quaternion.identity) as ParticleSystemCleaner;
+					ParticleSystemCleaner goodEffect  = Instantiate (this.goodEffectPrefab, target.transform.position, Quaternion.identity);
 					goodEffect.ParticleSystemDone += GoodEffectDone;
 
 				} 

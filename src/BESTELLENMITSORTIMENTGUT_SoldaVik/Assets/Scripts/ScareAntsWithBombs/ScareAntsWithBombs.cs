@@ -259,7 +259,7 @@ public class ScareAntsWithBombs : MainGameScript {
 			this.rndAntSpawnPosition.randomRule.Reset ();
 		}
 		int randomSpawn = this.rndAntSpawnPosition.getRandom (false);
-		GameObject ant = Instantiate (antPrefab, this.antSpawnPositions [randomSpawn].position, Quaternion.identity) as GameObject;
+		GameObject ant = Instantiate (antPrefab, this.antSpawnPositions [randomSpawn].position, Quaternion.identity);
 		this.ants.Add (ant);
 		if (ant.transform.position.x  < 0f) {
 			ant.transform.localScale = new Vector3 (-1f , 1f, 1f);
